@@ -7,7 +7,7 @@ namespace MELDADEX.APP.BO
 {
     /// <summary>
     /// Holds module descriptors and per-module licence results. Both lists start empty and can only
-    /// be filled inside this assembly, because ContextDictionary.Add is internal.
+    /// be filled inside this assembly, because ContextDictionary.Register is internal.
     /// </summary>
     public class ContextApplicationManager
     {
@@ -126,7 +126,7 @@ namespace MELDADEX.APP.BO
         /// Nulls are refused, so a null from the indexer always means the number is absent. A
         /// duplicate number throws ArgumentException.
         /// </summary>
-        internal void Add(int number, T item)
+        internal void Register(int number, T item)
         {
             if (item == null)
                 throw new ArgumentNullException("item");

@@ -5,6 +5,7 @@ using System.Linq;
 
 using MELDADEX.APP.DB;
 using MELDADEX.APP.Common;
+using RR.ProdLicense.Rules;
 
 namespace MELDADEX.APP.BO
 {
@@ -243,6 +244,14 @@ namespace MELDADEX.APP.BO
     public virtual bool IsDirect
     {
       get { return false; }
+    }
+
+    /// <summary>
+    /// The licence the server holds; with no licence server there is none.
+    /// </summary>
+    public virtual LicenseDescriptor ServerLicense
+    {
+      get { return null; }
     }
 
     public virtual void ChangePassword(string oldPassword, string newPassword)

@@ -32,6 +32,27 @@ namespace MELDADEX.APP.BO
         public IMiniCache UserCache { get { return _context.UserCache; } }
 
         /// <summary>
+        /// One data-access object of type T for this session, kept in _table.
+        /// </summary>
+        public T DataAccess<T>() where T : sql.doBase
+        {
+            if (_table == null) {
+                _table = new Hashtable();
+            }
+            T item = _table[typeof(T)] as T;
+            if (item == null) {
+                item = (T)Activator.CreateInstance(typeof(T));
+                _table[typeof(T)] = item;
+            }
+            return item;
+        }
+
+        public void Close()
+        {
+            CommitCache();
+        }
+
+        /// <summary>
         /// Sends the cacheable doBase entries of _table to DataCommand in one Add call. Nothing is
         /// sent when there is no DataCommand or no qualifying entry.
         /// </summary>

@@ -69,6 +69,11 @@ namespace MELDADEX.APP.BO
 
     private void Post(SqlDatabaseScope scope, dorSysAppRole bor)
     {
+      // A role not stored yet has no ID (or a temporary negative one) and gets a new ID.
+      if (bor.ID <= 0)
+        this.DataAccess<doSysAppRole>().Insert(scope, bor);
+      else
+        this.DataAccess<doSysAppRole>().Update(scope, bor);
     }
 
     private void Delete(SqlDatabaseScope scope, dorSysAppRole bor)

@@ -288,8 +288,8 @@ namespace MELDADEX.APP.BO
         // entry under the old ID is then moved to the new ID.
         if (item.ID != ID)
         {
-          this._list.b_.Remove(ID);
-          this._list.b_[item.ID] = item;
+          this._list.ItemMap.Remove(ID);
+          this._list.ItemMap[item.ID] = item;
         }
       }
 
@@ -306,7 +306,7 @@ namespace MELDADEX.APP.BO
 
       items = new List<D>();
 
-      foreach (T bor in this._list.b_.Values)
+      foreach (T bor in this._list.ItemMap.Values)
       {
         if ( (complete == false) && (bor.HasChanges() == false))
           continue;
@@ -349,12 +349,12 @@ namespace MELDADEX.APP.BO
     /// <param name="bor"></param>
     protected void LoadItem(T bor)
     {
-      this._list.a(bor, false);
+      this._list.Load(bor, false);
     }
 
     protected void LoadItem(T bor, bool add)
     {
-      this._list.a(bor, add);
+      this._list.Load(bor, add);
     }
 
     /// <summary>
@@ -362,7 +362,7 @@ namespace MELDADEX.APP.BO
     /// </summary>
     protected void Load()
     {
-      this._list.a(null, null);
+      this._list.Load(null, null);
     }
 
     /// <summary>
@@ -371,7 +371,7 @@ namespace MELDADEX.APP.BO
     /// <param name="sort">The sort desctiptor.</param>
     protected void Load(Comparison<T> sort)
     {
-      this._list.a(null, sort);
+      this._list.Load(null, sort);
     }
 
     /// <summary>
@@ -381,7 +381,7 @@ namespace MELDADEX.APP.BO
     /// <param name="sort">The sort desctiptor.</param>
     protected void Load(Predicate<T> find, Comparison<T> sort)
     {
-      this._list.a(find, sort);
+      this._list.Load(find, sort);
     }
 
     protected virtual void RecordInsert(T bor) { }

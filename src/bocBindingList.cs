@@ -18,7 +18,7 @@ namespace MELDADEX.APP.BO {
 		protected readonly Dictionary<int, T0> _hash;
 		/// <summary>
 		/// 0 means notify. 1 (SuppressNotification) drops list events but still records inserts in
-		/// _hash. 2 (_ResetList) also skips _hash writes, because the items come from _hash.
+		/// _hash. 2 (Load of the list) also skips _hash writes, because the items come from _hash.
 		/// </summary>
 		private int _suppress;
 		private RecordChangedEventHandler _recordChanged;
@@ -36,7 +36,7 @@ namespace MELDADEX.APP.BO {
 			this._hash = new Dictionary<int, T0>();
 			this._suppress = 0;
 		}
-		internal Dictionary<int, T0> _Hash {
+		internal Dictionary<int, T0> ItemMap {
 			get { return this._hash; }
 		}
 		/// <summary>
@@ -224,7 +224,7 @@ namespace MELDADEX.APP.BO {
 			_Sort(rows, sort);
 			return rows.ToArray();
 		}
-        internal void _Insert(T0 bor, bool addToList) {
+        internal void Load(T0 bor, bool addToList) {
             if (bor == null) throw new ArgumentNullException("bor");
             if (addToList) {
                 // base.Add still runs the InsertItem override, so _hash is updated too unless
@@ -235,7 +235,7 @@ namespace MELDADEX.APP.BO {
             }
             this._hash[bor.ID] = bor;
         }
-		internal void _ResetList(Predicate<T0> find, Comparison<T0> sort) {
+		internal void Load(Predicate<T0> find, Comparison<T0> sort) {
 			try {
 				// Level 2 blocks both events and _hash writes while the list is rebuilt from
 				// _hash. base.ClearItems bypasses the override so _hash is kept. The finally block

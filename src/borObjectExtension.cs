@@ -10,7 +10,7 @@ namespace MELDADEX.APP.BO
   /// </summary>
   public static class borObjectExtension
   {
-    public static Dictionary<String, object> ToFieldNameAndValueDictionary<B, D>(B borobject) where B : borBase<D> where D : MELDADEX.APP.DB.dorObject
+    public static Dictionary<String, object> ToFieldNameAndValueDictionary<B, D>(this B borobject) where B : borBase<D> where D : MELDADEX.APP.DB.dorObject
     {
       Dictionary<string, object> _dict = new Dictionary<string, object>();
       PropertyInfo[] properties = borobject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);

@@ -39,6 +39,16 @@ namespace MELDADEX.APP.BO
         protected virtual void RecordInit() { }
         protected virtual void RecordBuild() { }
         protected virtual void RecordBeforeDelete() { }
+        /// <summary>
+        /// Loads the record a post sent back; a reply that is no record leaves this one as it is.
+        /// </summary>
+        protected virtual void ObjectSynch(object dat, string key)
+        {
+            T0 rec = dat as T0;
+            if (rec != null) {
+                RecordInit(rec);
+            }
+        }
         protected virtual void RecordDelete() 
         {
             REC.RecState = DataRecState.Deleted;

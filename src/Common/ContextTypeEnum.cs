@@ -1,0 +1,11 @@
+namespace MELDADEX.APP.Common
+{
+    /// <summary>
+    /// Where a context runs: a client session or the server.
+    /// </summary>
+    public enum ContextTypeEnum
+    {
+        context,
+        Server
+    }
+}

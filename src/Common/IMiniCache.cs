@@ -1,0 +1,10 @@
+namespace MELDADEX.APP.Common
+{
+    public interface IMiniCache
+    {
+        object Get(string key);
+        void Add(string key, object value);
+        void Remove(string key);
+        void Flush();
+    }
+}

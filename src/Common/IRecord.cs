@@ -1,0 +1,7 @@
+namespace MELDADEX.APP.Common
+{
+    public interface IRecord
+    {
+        int ID { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MELDADEX.APP.Common
+{
+    public interface IRecordKEY
+    {
+        string KEY { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MELDADEX.APP.DB
+{
+    public interface IDatabaseContext
+    {
+        SqlDatabase Database { get; }
+    }
+}

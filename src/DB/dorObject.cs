@@ -1,0 +1,72 @@
+using System;
+
+namespace MELDADEX.APP.DB
+{
+    /// <summary>
+    /// Base data record: its state and up to 32 change bits.
+    /// </summary>
+    [Serializable]
+    public abstract class dorObject
+    {
+        #region Fields
+
+        private int _changes;
+
+        #endregion
+
+        #region Properties
+
+        public DataRecState RecState { get; set; }
+
+        #endregion
+
+        #region Change tracking
+
+        public void RegisterChange(int bit)
+        {
+            if (bit < 0 || bit >= 32)
+                return;
+
+            _changes |= 1 << bit;
+        }
+
+        public bool HasChanges()
+        {
+            return _changes != 0;
+        }
+
+        /// <summary>
+        /// Clears the change bits; a new, added or updated record now counts as stored.
+        /// </summary>
+        public void AcceptChanges()
+        {
+            _changes = 0;
+
+            switch (this.RecState)
+            {
+                case DataRecState.New:
+                case DataRecState.Created:
+                case DataRecState.Added:
+                case DataRecState.Updated:
+                    this.RecState = DataRecState.Unchanged;
+                    break;
+            }
+        }
+
+        public void ResetChanges(DataRecState state)
+        {
+            _changes = 0;
+            this.RecState = state;
+        }
+
+        /// <summary>
+        /// A copy that shares no state with this record.
+        /// </summary>
+        public virtual dorObject Clone()
+        {
+            return (dorObject)this.MemberwiseClone();
+        }
+
+        #endregion
+    }
+}
