@@ -51,7 +51,8 @@ namespace MELDADEX.APP.BO {
 			// The list is emptied before the query, so if SelectRec throws the list stays empty
 			// rather than keeping the previous page.
 			this._list.Clear();
-			dolRecord<A> value = this.SelectRec(page, null);
+			// The page is negated, as in boListView, so it does not read as a record id.
+			dolRecord<A> value = this.SelectRec(-page, null);
 			if (value != null && value.List != null)
 				for (int i = 0; i < value.List.Length; i++)
 					this._list.Add(this.CreateRec(value.List[i]));

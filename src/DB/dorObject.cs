@@ -30,8 +30,21 @@ namespace MELDADEX.APP.DB
             _changes |= 1 << bit;
         }
 
+        /// <summary>
+        /// True while a change bit is set, and for a record still to be created, added, updated or
+        /// deleted in storage.
+        /// </summary>
         public bool HasChanges()
         {
+            switch (this.RecState)
+            {
+                case DataRecState.Created:
+                case DataRecState.Added:
+                case DataRecState.Updated:
+                case DataRecState.Deleted:
+                    return true;
+            }
+
             return _changes != 0;
         }
 
