@@ -75,6 +75,8 @@ namespace MELDADEX.APP.Tests
 
             Exception e = Assert.Throws<Exception>(() => ctx.Proxy.Select(ctx, typeof(aoSysInformation), null, null, null, null));
             Assert.Equal(ResAppText.Text("ERR_CREATE_OBJECT", typeof(aoSysInformation).FullName), e.Message);
+            e = Assert.Throws<Exception>(() => ctx.Proxy.Post(ctx, typeof(aoSysInformation), new recSysAppData(), null, null));
+            Assert.Contains(typeof(aoSysInformation).FullName, e.Message);
             Assert.Throws<ArgumentNullException>(() => ctx.Proxy.Get(ctx, null, null, null));
         }
 

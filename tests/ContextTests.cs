@@ -152,7 +152,7 @@ namespace MELDADEX.APP.Tests
 
             LabelPrinterSettings after = server.Storage.Get<LabelPrinterSettings>();
             Assert.NotSame(before, after);
-            Assert.Equal(1, after.List.Count);
+            Assert.Single(after.List);
 
             RootContext client = Db.Context();
             LabelPrinterSettings kept = client.Storage.Get<LabelPrinterSettings>();

@@ -153,7 +153,7 @@ namespace MELDADEX.APP.Tests
             Roles.Login(ctx, 9, 4);
             boSysLoginRole grid = new boSysLoginRole(ctx);
             grid.Load(0);
-            Assert.Equal(0, grid.List.Count);
+            Assert.Empty(grid.List);
 
             grid.Init(new[] { new recSysAppRole(7, "Sales"), new recSysAppRole(8, "Stock") },
                 new[] { new recSysLoginRole(9, "ANN", "Ann"), new recSysLoginRole(10, "BOB", "Bob"), new recSysLoginRole(11, "CY", "Cy") });

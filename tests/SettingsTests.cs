@@ -77,7 +77,7 @@ namespace MELDADEX.APP.Tests
             bare.Load(101100004, new[] { new rrCustomFieldDat("S5", "Supplier", 5), null });
             bare.Load(101100005, null);
             Assert.Equal("Maker", ((horCustomField)bare.ListSupplier[0]).Caption);
-            Assert.Equal(0, bare.ListItem.Count);
+            Assert.Empty(bare.ListItem);
         }
 
         [Fact]
