@@ -42,7 +42,7 @@ namespace MELDADEX.APP.Common
 
             ICloneable cloneable = value as ICloneable;
 
-            if (cloneable != null && !(value is string))
+            if (cloneable != null)
                 return cloneable.Clone();
 
             return value;
