@@ -10,7 +10,8 @@ namespace MELDADEX.APP.BO
 {
 	/// <summary>
 	/// Holds the captions of user-defined fields in three bound lists: List, ListSupplier and
-	/// ListItem. All three are saved under the one key in m_dataID.
+	/// ListItem. Each list is saved under the key it is loaded from: List under m_dataID,
+	/// ListSupplier under 101100004 and ListItem under 101100005.
 	/// </summary>
 	public class boCustomField : boBaseContainer
 	{
@@ -150,10 +151,10 @@ namespace MELDADEX.APP.BO
 
 		public bool Save()
 		{
-			// All three lists post under m_dataID, so Load(int) must have set it beforehand.
-			Save(this._list);
-			Save(this._list2);
-			Save(this._list3);
+			// List posts under m_dataID, so Load(int) must have set it beforehand.
+			Save(this._list, this.m_dataID);
+			Save(this._list2, 101100004);
+			Save(this._list3, 101100005);
 
 			// The resets run only after all three posts have been made.
 			Context.Storage.Reset(m_dataID);
@@ -170,7 +171,7 @@ namespace MELDADEX.APP.BO
 		/// Posts only Caption and Style for each entry. An empty list still posts an empty array
 		/// for the key.
 		/// </summary>
-		private void Save(BindingList<horCustomField> list)
+		private void Save(BindingList<horCustomField> list, int ID)
 		{
 			recSysAppData dat;
 			List<recSysAppData> outs = new List<recSysAppData>();
@@ -183,7 +184,7 @@ namespace MELDADEX.APP.BO
 				outs.Add(dat);
 			}
 
-			Context.Proxy.Post(Context, typeof(aoSysAppData), outs.ToArray(), ParamEncoder.EncodeKey(this.m_dataID), null);
+			Context.Proxy.Post(Context, typeof(aoSysAppData), outs.ToArray(), ParamEncoder.EncodeKey(ID), null);
 		}
 
 		/// <summary>

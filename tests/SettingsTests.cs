@@ -54,30 +54,34 @@ namespace MELDADEX.APP.Tests
         public void CustomFieldCaptionsAreStoredOverTheirDefinitions()
         {
             RootContext ctx = Db.Context();
-            rrCustomFieldDat[] fields = { new rrCustomFieldDat("CustomText1", "Text 1", 1), new rrCustomFieldDat("CustomText2", "Text 2", 2) };
-
-            boCustomField cf = new boCustomField(ctx);
-            cf.Load("Items", fields);
-            cf.Load(101100003);
+            boCustomField cf = LoadCustomFields(ctx);
             ((horCustomField)cf.List[1]).Caption = "Colour";
+            ((horCustomField)cf.ListSupplier[0]).Caption = "Maker";
+            ((horCustomField)cf.ListItem[0]).Caption = "Shelf";
             Assert.True(cf.Save());
             Assert.False(cf.HasChanges());
 
-            boCustomField back = new boCustomField(ctx);
-            back.Load("Items", new[] { new rrCustomFieldDat("CustomText1", "Text 1", 1), new rrCustomFieldDat("CustomText2", "Text 2", 2) });
-            back.Load(101100003);
+            boCustomField back = LoadCustomFields(ctx);
             Assert.Equal(new[] { "Text 1", "Colour" }, back.List.Cast<horCustomField>().Select(f => f.Caption));
+            Assert.Equal("Maker", ((horCustomField)back.ListSupplier[0]).Caption);
+            Assert.Equal("Shelf", ((horCustomField)back.ListItem[0]).Caption);
             Assert.Equal(101100003, back.ID);
 
             boCustomField bare = new boCustomField(ctx);
             bare.Load(101100003);
             Assert.Equal(new[] { 1, 2 }, bare.List.Cast<horCustomField>().Select(f => f.Style));
-
-            boSysAppData.Update(ctx, 101100004, new recSysAppData { Style = 5, Data = "Maker" });
-            bare.Load(101100004, new[] { new rrCustomFieldDat("S5", "Supplier", 5), null });
             bare.Load(101100005, null);
-            Assert.Equal("Maker", ((horCustomField)bare.ListSupplier[0]).Caption);
             Assert.Empty(bare.ListItem);
+        }
+
+        private static boCustomField LoadCustomFields(RootContext ctx)
+        {
+            boCustomField cf = new boCustomField(ctx);
+            cf.Load("Items", new[] { new rrCustomFieldDat("CustomText1", "Text 1", 1), new rrCustomFieldDat("CustomText2", "Text 2", 2) });
+            cf.Load(101100003);
+            cf.Load(101100004, new[] { new rrCustomFieldDat("S5", "Supplier", 5), null });
+            cf.Load(101100005, new[] { new rrCustomFieldDat("I7", "Item", 7) });
+            return cf;
         }
 
         [Fact]

@@ -73,7 +73,7 @@ namespace MELDADEX.APP.DB
         }
 
         /// <summary>
-        /// A copy that shares no state with this record.
+        /// A field-by-field copy (MemberwiseClone): reference fields point at the same objects.
         /// </summary>
         public virtual dorObject Clone()
         {
