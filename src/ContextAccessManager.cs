@@ -92,8 +92,9 @@ namespace MELDADEX.APP.BO
         string info;
 
 	      // The view-only suffix is stripped from both sides, so a view-only entry matches here
-	      // like a full one.
+	      // like a full one. Stripping can change the order, so the list is sorted again.
 	      source = this.mListIntrn.Select(item => item.Replace(":v", string.Empty)).ToList();
+	      source.Sort();
 
 	      info = token.Replace(":v", string.Empty);
 
@@ -107,11 +108,11 @@ namespace MELDADEX.APP.BO
         if (info.Equals(ManagerRights.ItemsPrivileges.KEY) || info.Equals(ManagerRights.ItemsPrivileges.ALLOW_TO_CHANGE_ITEM_ON_HAND_QUANTITY) || info.Equals(ManagerRights.ItemsPrivileges.ALLOW_TO_CHANGE_ITEM_ON_HAND_QUANTITY + ":" + "0"))
           return false;
 
-        // ~index is the insertion point, so the entry just before it is the largest smaller one;
-        // e.g. with "12.3" in the list, the token "12.3.4" is granted by prefix.
+        // ~index is the insertion point, so every parent entry of the token comes before it;
+        // e.g. with "12.3" in the list, the token "12.3.4" is granted by prefix, but "12.34" is not.
         index = ~index;
 
-        if (index > 0 && info.StartsWith(source[index - 1]))
+        if (source.Take(index).Any(item => info.StartsWith(item + ".")))
           return true;
 
         return false;

@@ -78,14 +78,15 @@ namespace MELDADEX.APP.BO
 			this.m_user_name = name;
 			this.m_user_email = email;
 			this.m_is_admin = admin;
+			this.m_manager_role_id = 0;
 
 			// save the user role
 
 			dorSysLoginRole[] list = (id == 0)
 				? null : (dorSysLoginRole[])this.Context.Proxy.Select(this.Context, typeof(aoSysLoginRole), null, null, ParamEncoder.EncodeKey(id), null);
 
-			// Only the first role row is used. With no rows, or for id 0, this method does not
-			// change m_manager_role_id.
+			// Only the first role row is used. With no rows, or for id 0, the role stays 0, as for
+			// a manager that has had no logon.
 			if (list != null && list.Length > 0)
 				m_manager_role_id = list[0].ManagerRoleId;
 		}

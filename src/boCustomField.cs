@@ -100,7 +100,7 @@ namespace MELDADEX.APP.BO
 					for (int i = 0; i < dats.Length; i++)
 					{
 						recSysAppData dat = dats[i];
-						_list.Where(a => a.Style == dat.Style).FirstOrDefault().Caption = dat.Data;
+						_list.Where(a => a.Style == dat.Style).FirstOrDefault()?.Caption = dat.Data;
 					}
 				}
 				else
@@ -144,7 +144,7 @@ namespace MELDADEX.APP.BO
 				for (i = 0; i < dats.Length; i++)
 				{
 					recSysAppData dat = dats[i];
-					list.Where(a => a.Style == dat.Style).FirstOrDefault().Caption = dat.Data;
+					list.Where(a => a.Style == dat.Style).FirstOrDefault()?.Caption = dat.Data;
 				}
 			}
 		}

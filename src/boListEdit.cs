@@ -56,7 +56,8 @@ namespace MELDADEX.APP.BO {
 			if (value != null && value.List != null)
 				for (int i = 0; i < value.List.Length; i++)
 					this._list.Add(this.CreateRec(value.List[i]));
-			this.UpdateState(value.Pages, value.CurrentPage);
+			if (value != null)
+				this.UpdateState(value.Pages, value.CurrentPage);
 		}
 		/// <summary>
 		/// 重新撈取特定紀錄

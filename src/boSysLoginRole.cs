@@ -79,6 +79,7 @@ namespace MELDADEX.APP.BO
 						dor = new dorSysLoginRole();
 						dor.RecState = DataRecState.New;
 						dor.LoginID = rec.ID;
+						cache[string.Format("{0}", rec.ID)] = dor;
 					}
 
 					this.AddRolesChild(bor, dor, app);

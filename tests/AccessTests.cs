@@ -37,9 +37,12 @@ namespace MELDADEX.APP.Tests
             Assert.True(access.Probe(7, "14.1.2"));
             Assert.False(access.Probe("14"));
             Assert.False(access.Probe("13"));
+            Assert.False(access.Probe("123"));
             Assert.False(access.Probe(7, "15"));
             Assert.False(access.Probe(""));
             Assert.False(access.CheckHasViewOnlyAccess("12"));
+            Assert.True(SignIn("14-14.1").Probe("14.3"));
+            Assert.False(SignIn("12-").Probe("10"));
         }
 
         [Fact]
@@ -70,6 +73,7 @@ namespace MELDADEX.APP.Tests
             Assert.True(SignIn("00").Probe("3.4"));
             Assert.True(SignIn("00:v").Probe("3.4"));
             Assert.True(SignIn("12-00:v").CheckHasViewOnlyAccess("3.4"));
+            Assert.True(SignIn("12_1-12:v").Probe("12"));
 
             LoginAccess view = SignIn("20.1:v-30");
             Assert.True(view.Probe("20.1.2"));
@@ -125,6 +129,8 @@ namespace MELDADEX.APP.Tests
             access.SignIn(10);
             Assert.False(access.Probe("12"));
             Assert.True(access.Probe("13"));
+            access.SignIn(11);
+            Assert.False(access.Probe("13"));
         }
     }
 }

@@ -57,6 +57,13 @@ namespace MELDADEX.APP.Tests
         protected override void ListChanged() { Changed++; }
     }
 
+    public class NoRoles : RoleList
+    {
+        public NoRoles(IBusinessContext ctx) : base(ctx) { }
+
+        protected override dolRecord<dorSysAppRole> SelectRec(int ID, string param) { return null; }
+    }
+
     public class RoleView : boListView<borRole, dorSysAppRole, aoRoleList>
     {
         public RoleView(IBusinessContext ctx) : base(ctx) { }
@@ -219,6 +226,10 @@ namespace MELDADEX.APP.Tests
             Assert.False(list.Resync(2));
             Assert.False(list.Resync(0));
             Assert.Equal(new[] { 3, 4, 5 }, doSysAppRole.Select(ctx.Database.DefaultScope, 0).Select(r => r.ID));
+
+            NoRoles none = new NoRoles(ctx);
+            none.Load(1);
+            Assert.Empty(none.List);
         }
 
         [Fact]

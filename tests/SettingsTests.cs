@@ -60,6 +60,8 @@ namespace MELDADEX.APP.Tests
             ((horCustomField)cf.ListItem[0]).Caption = "Shelf";
             Assert.True(cf.Save());
             Assert.False(cf.HasChanges());
+            boSysAppData.Update(ctx, 101100003, new recSysAppData { Style = 9, Text = "Gone", Data = "Old" });
+            boSysAppData.Update(ctx, 101100004, new recSysAppData { Style = 9, Text = "Gone", Data = "Old" });
 
             boCustomField back = LoadCustomFields(ctx);
             Assert.Equal(new[] { "Text 1", "Colour" }, back.List.Cast<horCustomField>().Select(f => f.Caption));
@@ -69,7 +71,7 @@ namespace MELDADEX.APP.Tests
 
             boCustomField bare = new boCustomField(ctx);
             bare.Load(101100003);
-            Assert.Equal(new[] { 1, 2 }, bare.List.Cast<horCustomField>().Select(f => f.Style));
+            Assert.Equal(new[] { 1, 2, 9 }, bare.List.Cast<horCustomField>().Select(f => f.Style));
             bare.Load(101100005, null);
             Assert.Empty(bare.ListItem);
         }
