@@ -8,12 +8,12 @@ namespace MELDADEX.APP.BO {
 	/// 業務對象單層集合類別
 	/// </summary>
 	/// <typeparam name="T0">單體業務對象類別</typeparam>
-	/// <typeparam name="A">DOR類別</typeparam>
-	/// <typeparam name="b">BRW類別</typeparam>
-	public abstract class boListEdit<T0, A, b> : boListBase<T0, A, b>
-		where T0 : borBase<A>
-		where A : dorObject
-		where b : aoBase {
+	/// <typeparam name="TRecord">DOR類別</typeparam>
+	/// <typeparam name="TAction">BRW類別</typeparam>
+	public abstract class boListEdit<T0, TRecord, TAction> : boListBase<T0, TRecord, TAction>
+		where T0 : borBase<TRecord>
+		where TRecord : dorObject
+		where TAction : aoBase {
 		/// <summary>
 		/// 紀錄修改成功時發生的事件
 		/// </summary>
@@ -21,14 +21,14 @@ namespace MELDADEX.APP.BO {
 		/// <summary>
 		/// 業務對象代理人
 		/// </summary>
-		protected readonly borBase<A>.Proxy _proxy;
+		protected readonly borBase<TRecord>.Proxy _proxy;
 
 		/// <summary>
 		/// 建構元
 		/// </summary>
 		/// <param name="ctx">業務對象擁有者</param>
 		public boListEdit(IBusinessContext ctx) : base(ctx) {
-			this._proxy = new borBase<A>.Proxy();
+			this._proxy = new borBase<TRecord>.Proxy();
 			// Setting NewObject in AddingNew lets BindingList.AddNew, as used by bound grids,
 			// create records through CreateRec(null) instead of needing a parameterless
 			// constructor on T0.
@@ -42,7 +42,7 @@ namespace MELDADEX.APP.BO {
 		/// </summary>
 		/// <param name="dor">DOR</param>
 		/// <returns>業務對象</returns>
-		protected abstract T0 CreateRec(A dor);
+		protected abstract T0 CreateRec(TRecord dor);
 		/// <summary>
 		/// 撈取資料
 		/// </summary>
@@ -52,7 +52,7 @@ namespace MELDADEX.APP.BO {
 			// rather than keeping the previous page.
 			this._list.Clear();
 			// The page is negated, as in boListView, so it does not read as a record id.
-			dolRecord<A> value = this.SelectRec(-page, null);
+			dolRecord<TRecord> value = this.SelectRec(-page, null);
 			if (value != null && value.List != null)
 				for (int i = 0; i < value.List.Length; i++)
 					this._list.Add(this.CreateRec(value.List[i]));
@@ -70,7 +70,7 @@ namespace MELDADEX.APP.BO {
 			// A record already in the list is refreshed in place. Otherwise it is fetched and
 			// appended, and only the first returned record is added.
 			if (n >= 0) return this.Resync(this._list[n]);
-			dolRecord<A> value = this.SelectRec(key, null);
+			dolRecord<TRecord> value = this.SelectRec(key, null);
 			if (value != null && value.List != null && value.List.Length > 0) {
 				this._list.Add(this.CreateRec(value.List[0]));
 				return true;
@@ -87,7 +87,7 @@ namespace MELDADEX.APP.BO {
 			// The index is taken before the reload because _proxy.Load fills bor in place.
 			// ResetItem then lets bound controls show the new values at the same position.
 			int n = this.FindIndex(bor);
-			dolRecord<A> value = this.SelectRec(bor.ID, null);
+			dolRecord<TRecord> value = this.SelectRec(bor.ID, null);
 			if (value != null && value.List != null && value.List.Length > 0) {
 				this._proxy.Load(bor, value.List[0]);
 				if (n >= 0) this._list.ResetItem(n);
@@ -124,7 +124,7 @@ namespace MELDADEX.APP.BO {
 			// Copying the delegate to a local keeps it from becoming null if the last handler
 			// unsubscribes between the check and the call.
 			Action<Dictionary<string, object>, DataRecState> action = this.onUpdateRecordCompleted;
-			if (action != null) action(bor.ToFieldNameAndValueDictionary<T0, A>(), state);
+			if (action != null) action(bor.ToFieldNameAndValueDictionary<T0, TRecord>(), state);
 		}
 		/// <summary>
 		/// 刪除紀錄
@@ -156,7 +156,7 @@ namespace MELDADEX.APP.BO {
 		/// <param name="ID">紀錄編號</param>
 		/// <param name="param">額外的查詢參數</param>
 		/// <returns>DOR陣列</returns>
-		protected virtual dolRecord<A> SelectRec(int ID, string param) {
+		protected virtual dolRecord<TRecord> SelectRec(int ID, string param) {
 			return this.GetList(this.View.Query, null, ID, param);
 		}
 		/// <summary>

@@ -8,10 +8,10 @@ namespace MELDADEX.APP.BO {
 	/// 業務對象套結集合類別
 	/// </summary>
 	/// <typeparam name="T0">單體套結類別</typeparam>
-	/// <typeparam name="A">DOR類別</typeparam>
-	public abstract class boListEditChild<T0, A> : BindingList<T0>
-		where T0 : borBase<A>
-		where A : dorObject {
+	/// <typeparam name="TRecord">DOR類別</typeparam>
+	public abstract class boListEditChild<T0, TRecord> : BindingList<T0>
+		where T0 : borBase<TRecord>
+		where TRecord : dorObject {
 		/// <summary>
 		/// 操作資料代理人
 		/// </summary>
@@ -35,7 +35,7 @@ namespace MELDADEX.APP.BO {
 		/// </summary>
 		/// <param name="dor">DOR</param>
 		/// <returns>業務對象</returns>
-		protected abstract T0 CreateRec(A dor);
+		protected abstract T0 CreateRec(TRecord dor);
 		/// <summary>
 		/// 以業務對象來更新自己
 		/// </summary>
@@ -76,7 +76,7 @@ namespace MELDADEX.APP.BO {
         /// 加入項目
         /// </summary>
         /// <param name="dor">DOR</param>
-        public virtual T0 AddRec(A dor) {
+        public virtual T0 AddRec(TRecord dor) {
             T0 bor;
             bor = this.CreateRec(dor);
             this.Add(bor);

@@ -10,14 +10,14 @@ namespace MELDADEX.APP.BO {
     /// <typeparam name="T0">單體LIST類別</typeparam>
     /// <typeparam name="T1">DOR類別</typeparam>
     /// <typeparam name="T2">單體LST類別</typeparam>
-    /// <typeparam name="B">DOR類別</typeparam>
-    /// <typeparam name="c">BRW類別</typeparam>
-    public abstract class boListEditParent<T0, T1, T2, B, c> : boListCore<T0, T1>
+    /// <typeparam name="TChildRecord">DOR類別</typeparam>
+    /// <typeparam name="TAction">BRW類別</typeparam>
+    public abstract class boListEditParent<T0, T1, T2, TChildRecord, TAction> : boListCore<T0, T1>
         where T0 : borBase<T1>
         where T1 : dorObject
-        where T2 : borBase<B>
-        where B : dorObject
-        where c : aoBase{
+        where T2 : borBase<TChildRecord>
+        where TChildRecord : dorObject
+        where TAction : aoBase{
         /// <summary>
         /// 業務對象代理人
         /// </summary>
@@ -25,7 +25,7 @@ namespace MELDADEX.APP.BO {
         /// <summary>
         /// 業務對象代理人
         /// </summary>
-        protected readonly borBase<B>.Proxy _proxy2;
+        protected readonly borBase<TChildRecord>.Proxy _proxy2;
 
 		/// <summary>
 		/// 建構元
@@ -33,7 +33,7 @@ namespace MELDADEX.APP.BO {
 		/// <param name="ctx">業務對象擁有者</param>
 		public boListEditParent(IBusinessContext ctx) : base(ctx) {
 			this._proxy = new borBase<T1>.Proxy();
-			this._proxy2 = new borBase<B>.Proxy();
+			this._proxy2 = new borBase<TChildRecord>.Proxy();
 			// Setting NewObject in AddingNew makes BindingList.AddNew create parents through
 			// CreateRec(null).
 			this._list.AddingNew += this.OnAddingNew;
@@ -58,22 +58,22 @@ namespace MELDADEX.APP.BO {
         /// <param name="bor">業務對象</param>
         /// <param name="dor">DOR</param>
         /// <returns>子項目</returns>
-        protected abstract T2 AddChildRec(T0 bor, B dor);
+        protected abstract T2 AddChildRec(T0 bor, TChildRecord dor);
         /// <summary>
         /// 取得父階鍵值
         /// </summary>
         /// <param name="dor">DOR</param>
         /// <returns>父階鍵值</returns>
-        protected abstract int GetParentKey(B dor);
+        protected abstract int GetParentKey(TChildRecord dor);
         /// <summary>
         /// 撈取資料
         /// </summary>
         /// <param name="page">頁碼</param>
         public override void Load(int page) {
             Dictionary<int, T0> hash;
-            dolRecord<T1, B> dol;
+            dolRecord<T1, TChildRecord> dol;
             T0 par;
-            B son;
+            TChildRecord son;
             int index, status;
 
             this._list.Clear();
@@ -115,7 +115,7 @@ namespace MELDADEX.APP.BO {
         /// <param name="bor">業務對象</param>
         /// <returns>是否找到該筆紀錄</returns>
         public bool Resync(T0 bor) {
-            dolRecord<T1, B> value;
+            dolRecord<T1, TChildRecord> value;
             int index, re;
             if (bor == null) throw new ArgumentNullException("bor");
             re = this._list.IndexOf(bor);
@@ -169,10 +169,10 @@ namespace MELDADEX.APP.BO {
         /// <param name="ID">紀錄編號</param>
         /// <param name="param">額外的查詢參數</param>
         /// <returns>DOR陣列</returns>
-        protected virtual dolRecord<T1, B> SelectRec(int ID, string param) {
+        protected virtual dolRecord<T1, TChildRecord> SelectRec(int ID, string param) {
 			// The cast throws InvalidCastException if the backend returns anything other than
 			// dolRecord<T1, B>.
-			return (dolRecord<T1, B>)this.GetList(null, ID, param);
+			return (dolRecord<T1, TChildRecord>)this.GetList(null, ID, param);
 		}
 		/// <summary>
 		/// 將業務對象更新到資料庫
@@ -205,7 +205,7 @@ namespace MELDADEX.APP.BO {
             return false;
         }
 		private bool ResyncChild(T2 bor) {
-            dolRecord<T1, B> dol;
+            dolRecord<T1, TChildRecord> dol;
             // Param "1" directs the query to the child level, with the child's own ID.
             dol = this.SelectRec(bor.ID, "1");
             // When no child comes back, false is returned and bor is left unchanged.
@@ -233,7 +233,7 @@ namespace MELDADEX.APP.BO {
         protected virtual void UpdateChildRec(T2 bor) {
             // Param "1" directs the post to the child level. The reply is cast to B and loaded
             // back into the child.
-            this._proxy2.Load(bor, (B)this.PostRecord(this._proxy2.Pack(bor), (string)null, "1"));
+            this._proxy2.Load(bor, (TChildRecord)this.PostRecord(this._proxy2.Pack(bor), (string)null, "1"));
         }
         /// <summary>
         /// 從資料庫中刪除子項目
@@ -252,7 +252,7 @@ namespace MELDADEX.APP.BO {
         protected object GetList(object rec, int ID, string param) {
 			// The ID is passed through ParamEncoder.EncodeKey before it is sent. A null rec means
 			// all records.
-			return this.Context.Proxy.Select(this.Context, typeof(c), this.View.Query, rec, ParamEncoder.EncodeKey(ID), param);
+			return this.Context.Proxy.Select(this.Context, typeof(TAction), this.View.Query, rec, ParamEncoder.EncodeKey(ID), param);
 		}
 		/// <summary>
 		/// 更新或刪除紀錄
@@ -262,7 +262,7 @@ namespace MELDADEX.APP.BO {
 		/// <param name="param">參數</param>
 		/// <returns>DOR或是DOR陣列</returns>
 		protected object PostRecord(object rec, string action, string param) {
-			object value = this.Context.Proxy.Post(this.Context, typeof(c), rec, action, param);
+			object value = this.Context.Proxy.Post(this.Context, typeof(TAction), rec, action, param);
 			// Every parent and child update or delete passes through here. ListChanged runs only
 			// after Post returns, so it is skipped if Post throws.
 			this.ListChanged();

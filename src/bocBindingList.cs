@@ -8,10 +8,10 @@ namespace MELDADEX.APP.BO {
 	/// 業務對象集合
 	/// </summary>
 	/// <typeparam name="T0">單體業務對象類別</typeparam>
-	/// <typeparam name="A">DOR類別</typeparam>
-	public class bocBindingList<T0, A> : System.ComponentModel.BindingList<T0>
-		where T0 : borBase<A>
-		where A : dorObject {
+	/// <typeparam name="TRecord">DOR類別</typeparam>
+	public class bocBindingList<T0, TRecord> : System.ComponentModel.BindingList<T0>
+		where T0 : borBase<TRecord>
+		where TRecord : dorObject {
 		/// <summary>
 		/// 紀錄哈希表（以ID為key）
 		/// </summary>

@@ -112,42 +112,42 @@ namespace MELDADEX.APP.BO
     /// Keyed collection of editable records over a binding list. New records get negative temporary
     /// IDs, and changed records are packed into data records for storage.
     /// </summary>
-    public abstract class bocBase<a, A> : IEnumerable<a>
-        where a : borBase<A>
-        where A : dorBase
+    public abstract class bocBase<TItem, TRecord> : IEnumerable<TItem>
+        where TItem : borBase<TRecord>
+        where TRecord : dorBase
     {
-        protected readonly bocBindingList<a, A> _list;
-        protected readonly borBase<A>.Proxy _proxy;
+        protected readonly bocBindingList<TItem, TRecord> _list;
+        protected readonly borBase<TRecord>.Proxy _proxy;
         protected int _lastIndex;
 
         public bocBase()
         {
-            _list = new bocBindingList<a, A>();
-            _proxy = new borBase<A>.Proxy();
+            _list = new bocBindingList<TItem, TRecord>();
+            _proxy = new borBase<TRecord>.Proxy();
         }
 
         public IBindingList List { get { return _list; } }
         public int Count { get { return _list.Count; } }
-        public IEnumerator<a> GetEnumerator() { return _list.GetEnumerator(); }
+        public IEnumerator<TItem> GetEnumerator() { return _list.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
-        public a this[int index]
+        public TItem this[int index]
         {
             // An out-of-range index returns null instead of throwing.
             get { return (index < 0 || index >= _list.Count) ? null : _list[index]; }
         }
 
-        public a Get(int ID) { return _list.Get(ID); }
+        public TItem Get(int ID) { return _list.Get(ID); }
 
         /// <summary>
         /// Returns a detached copy of record ID. Returns null when the ID is not in the list or the
         /// record does not implement IRecordCopy.
         /// </summary>
-        protected a CopyCore(int ID, bool clone)
+        protected TItem CopyCore(int ID, bool clone)
         {
-            IRecordCopy<a> cpy;
-            a bor = Get(ID);
+            IRecordCopy<TItem> cpy;
+            TItem bor = Get(ID);
             // copy concrete object only
-            cpy = bor as IRecordCopy<a>;
+            cpy = bor as IRecordCopy<TItem>;
             if (cpy == null) {
                 return null;
             }
@@ -158,7 +158,7 @@ namespace MELDADEX.APP.BO
             return bor;
         }
 
-        protected bool SaveCore(a bor)
+        protected bool SaveCore(TItem bor)
         {
             if (bor == null) {
                 throw new ArgumentNullException("bor");
@@ -168,7 +168,7 @@ namespace MELDADEX.APP.BO
                 ? AddCore(bor) 
                 : UpdateCore(bor);
         }
-        protected bool AddCore(a bor)
+        protected bool AddCore(TItem bor)
         {
             if (bor == null) {
                 throw new ArgumentNullException("bor");
@@ -188,9 +188,9 @@ namespace MELDADEX.APP.BO
             RecordInsert(bor);
             return true;
         }
-        protected bool UpdateCore(a bor)
+        protected bool UpdateCore(TItem bor)
         {
-            IRecordCopy<a> cpy;
+            IRecordCopy<TItem> cpy;
 
             if (bor == null) {
                 throw new ArgumentNullException("bor");
@@ -200,8 +200,8 @@ namespace MELDADEX.APP.BO
             }
             // The detached record is merged into the listed instance with the same ID, so
             // references held by bindings stay valid.
-            a rec = Get(bor.ID);
-            cpy = rec as IRecordCopy<a>;
+            TItem rec = Get(bor.ID);
+            cpy = rec as IRecordCopy<TItem>;
             if (cpy == null) {
                 return false;
             }
@@ -217,13 +217,13 @@ namespace MELDADEX.APP.BO
         }
         protected void DeleteCore(int ID)
         {
-            a bor = Get(ID);
+            TItem bor = Get(ID);
             if (bor == null) {
                 return;
             }
             DeleteCore(bor);
         }
-        protected void DeleteCore(a bor)
+        protected void DeleteCore(TItem bor)
         {
             if (bor == null) {
                 throw new ArgumentNullException("bor");
@@ -244,11 +244,11 @@ namespace MELDADEX.APP.BO
         {
             return _list.HasChanges();
         }
-        public List<a> GetChanges()
+        public List<TItem> GetChanges()
         {
             return _list.GetChanges();
         }
-        public List<a> GetItems()
+        public List<TItem> GetItems()
         {
             return _list.GetItems();
         }
@@ -263,9 +263,9 @@ namespace MELDADEX.APP.BO
         }
 
         // NOTE: merge changes
-        protected a RecordSync(A dor, int ID)
+        protected TItem RecordSync(TRecord dor, int ID)
         {
-            a bor = Get(ID);
+            TItem bor = Get(ID);
 
             if (bor != null) {
                 _proxy.Load(bor, dor);
@@ -280,10 +280,10 @@ namespace MELDADEX.APP.BO
             return bor;
         }
 
-        protected A[] Pack(bool complete)
+        protected TRecord[] Pack(bool complete)
         {
-            List<A> list = new List<A>();
-            foreach (a bor in _list.ItemMap.Values) {
+            List<TRecord> list = new List<TRecord>();
+            foreach (TItem bor in _list.ItemMap.Values) {
                 // Without complete, only records with changes are packed.
                 if (!complete) {
                     if (!bor.HasChanges()) {
@@ -300,8 +300,8 @@ namespace MELDADEX.APP.BO
         /// <summary>
         /// Hooks for derived collections to keep their own indexes in step with the list.
         /// </summary>
-        protected virtual void RecordInsert(a bor) { }
-        protected virtual void RecordDelete(a bor) { }
+        protected virtual void RecordInsert(TItem bor) { }
+        protected virtual void RecordDelete(TItem bor) { }
 
         protected void SuppressNotification()
         {
@@ -320,11 +320,11 @@ namespace MELDADEX.APP.BO
         {
             _list.ClearItem(index);
         }
-        protected void LoadItem(a bor)
+        protected void LoadItem(TItem bor)
         {
             _list.Load(bor, false);
         }
-        protected void LoadItem(a bor, bool add)
+        protected void LoadItem(TItem bor, bool add)
         {
             _list.Load(bor, add);
         }
@@ -332,33 +332,33 @@ namespace MELDADEX.APP.BO
         {
             _list.Load(null, null);
         }
-        protected void Load(Comparison<a> sort)
+        protected void Load(Comparison<TItem> sort)
         {
             _list.Load(null, sort);
         }
-        protected void Load(Predicate<a> find, Comparison<a> sort)
+        protected void Load(Predicate<TItem> find, Comparison<TItem> sort)
         {
             _list.Load(find, sort);
         }
     }
-    public abstract class bocBaseEdit<a, A> : bocBase<a, A>
-        where a : borBase<A>
-        where A : dorBase
+    public abstract class bocBaseEdit<TItem, TRecord> : bocBase<TItem, TRecord>
+        where TItem : borBase<TRecord>
+        where TRecord : dorBase
     {
-        public a Copy(int ID, bool clone)
+        public TItem Copy(int ID, bool clone)
         {
             return CopyCore(ID, clone);
         }
 
-        public bool Save(a bor)
+        public bool Save(TItem bor)
         {
             return SaveCore(bor);
         }
-        public bool Add(a bor)
+        public bool Add(TItem bor)
         {
             return AddCore(bor);
         }
-        public bool Update(a bor)
+        public bool Update(TItem bor)
         {
             return UpdateCore(bor);
         }
@@ -367,7 +367,7 @@ namespace MELDADEX.APP.BO
         {
             DeleteCore(ID);
         }
-        public void Delete(a bor)
+        public void Delete(TItem bor)
         {
             DeleteCore(bor);
         }

@@ -5,11 +5,11 @@ namespace MELDADEX.APP.BO
   /// <summary>
   /// класс-справочник, использующий в своей реализации действия (actions)
   /// </summary>
-  /// <typeparam name="a">тип элемента списка</typeparam>
-  /// <typeparam name="A">тип действия select</typeparam>
-  public abstract class loBase<a, A> : loBase<a>
-    where a : lorBase
-    where A : aoBase
+  /// <typeparam name="TItem">тип элемента списка</typeparam>
+  /// <typeparam name="TAction">тип действия select</typeparam>
+  public abstract class loBase<TItem, TAction> : loBase<TItem>
+    where TItem : lorBase
+    where TAction : aoBase
   {
     #region Constructor and fields
 
@@ -26,7 +26,7 @@ namespace MELDADEX.APP.BO
     /// </summary>
     protected object BaseSelect(string key, string param)
     {
-      return Context.Proxy.Select(Context, typeof(A), null, null, key, param);
+      return Context.Proxy.Select(Context, typeof(TAction), null, null, key, param);
     }
 
     #endregion
