@@ -146,7 +146,7 @@ namespace MELDADEX.APP.BO
 
       this._proxy.BeforeUpdate(bor);
 
-      ((dorBase)this._proxy.Get(bor)).ID = --this._lastIndex;
+      this._proxy.Get(bor).ID = --this._lastIndex;
 
       this._proxy.Attach(bor, false); 
 

@@ -233,7 +233,7 @@ namespace MELDADEX.APP.BO {
         protected virtual void UpdateChildRec(T2 bor) {
             // Param "1" directs the post to the child level. The reply is cast to B and loaded
             // back into the child.
-            this._proxy2.Load(bor, (TChildRecord)this.PostRecord(this._proxy2.Pack(bor), (string)null, "1"));
+            this._proxy2.Load(bor, (TChildRecord)this.PostRecord(this._proxy2.Pack(bor), null, "1"));
         }
         /// <summary>
         /// 從資料庫中刪除子項目

@@ -138,8 +138,6 @@ namespace MELDADEX.APP.BO
             S.Height = Height;
             S.Width = Width;
 
-            string strdata = String.Format("{0};{1};{2}", PrinterName, Height, Width);
-
             return ObjectEncoder.ToString(S);
         }
 
@@ -194,7 +192,6 @@ namespace MELDADEX.APP.BO
             {
                 foreach(recSysAppData rec in list)
                 {
-                    rrPrinterSettingsDat photo = new rrPrinterSettingsDat(rec.Text, rec.Data, rec.Style);
                     XmlDocument xd = new XmlDocument();
                     // With no resolver, external DTDs and entities in the stored data are not
                     // fetched.
@@ -220,7 +217,7 @@ namespace MELDADEX.APP.BO
             string result = string.Empty;
             if (ntmain.Count > 0)
             {
-                result = ntmain[0].InnerText.ToString();
+                result = ntmain[0].InnerText;
             }
             else
             {

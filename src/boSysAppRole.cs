@@ -263,7 +263,7 @@ namespace MELDADEX.APP.BO
                 if (value == null || value.Length == 0)
                     REC.Privileges = null;
                 else
-                    REC.Privileges = String.Join('-'.ToString(), value);
+                    REC.Privileges = String.Join("-", value);
                 RegisterChange("Privileges");
             }
         }

@@ -122,7 +122,7 @@ namespace MELDADEX.APP.BO
             
             var rec = new recSysAppData();
             rec.Text = ids.Count.ToString();
-            rec.Data = String.Join(':'.ToString(), ids.ToArray());
+            rec.Data = String.Join(":", ids.ToArray());
             
             boSysAppData.Update(Context, _code, rec);
         }

@@ -179,10 +179,9 @@ namespace MELDADEX.APP.BO
                 return false;
             }
             _proxy.BeforeUpdate(bor);
-            dorBase rec = (dorBase)_proxy.Get(bor);
             // Temporary IDs count down from -1 (-1, -2, -3, ...), so they never collide with each
             // other or with ID 0.
-            rec.ID = --_lastIndex;
+            _proxy.Get(bor).ID = --_lastIndex;
             _proxy.Attach(bor, false);
             _list.Add(bor);
             RecordInsert(bor);

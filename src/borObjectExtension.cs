@@ -32,7 +32,7 @@ namespace MELDADEX.APP.BO
     internal static Dictionary<String, object> ToSysAppDataDictionary<T>(MELDADEX.APP.DB.recSysAppData record)
     {
       Dictionary<string, object> _dict = new Dictionary<string, object>();
-      PropertyInfo[] properties = ((object)record).GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
+      PropertyInfo[] properties = record.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
             
       for (int i = 0; i < properties.Length; i++)
       {

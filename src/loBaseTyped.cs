@@ -228,15 +228,13 @@ namespace MELDADEX.APP.BO
       List<T0> l = new List<T0>(_list);
       l.Sort(lorBase.CompareByTitle);
 
-      IListable[] q = l.ToArray();
-      return q;
+      return l.ToArray();
     }
 
     public override IListLookupable[] GetLookups(int param)
     {
       // Inactive records are included, unlike in Select.
-      IListLookupable[] o = _list.ToArray();
-      return o;
+      return _list.ToArray();
     }
 
     /// <summary>
