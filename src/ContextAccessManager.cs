@@ -93,10 +93,10 @@ namespace MELDADEX.APP.BO
 
 	      // The view-only suffix is stripped from both sides, so a view-only entry matches here
 	      // like a full one. Stripping can change the order, so the list is sorted again.
-	      source = this.mListIntrn.Select(item => item.Replace(":v", string.Empty)).ToList();
+	      source = this.mListIntrn.Select(item => item.Replace(TOKEN_VIEWONLY, string.Empty)).ToList();
 	      source.Sort();
 
-	      info = token.Replace(":v", string.Empty);
+	      info = token.Replace(TOKEN_VIEWONLY, string.Empty);
 
 	      int index = source.BinarySearch(info);
 
@@ -134,7 +134,7 @@ namespace MELDADEX.APP.BO
           return true; //if 00 is set, consider as if all owns everything
 
         // remove :v from token
-        token = token.Replace(":v", string.Empty);
+        token = token.Replace(TOKEN_VIEWONLY, string.Empty);
 
         // This check verifies that the last part of the security hierarchy for the requested 
         // token is found in the list. So the users need to have the complete :v 
@@ -153,7 +153,7 @@ namespace MELDADEX.APP.BO
           else
             baseName = baseName + "." + currentPart;
             
-          viewOnlyWildCard = baseName + ":v";
+          viewOnlyWildCard = baseName + TOKEN_VIEWONLY;
 
           if (this.mListIntrn.BinarySearch(viewOnlyWildCard) > -1)
             return true;

@@ -5,7 +5,7 @@ using MELDADEX.APP.Common;
 
 namespace MELDADEX.APP.BO
 {
-  [NumberAttribute(951000000)]
+  [NumberAttribute(KEY)]
   public class DescriptorRms : ContextDataExtension
   {
     #region Self initialization...

@@ -364,8 +364,8 @@ namespace MELDADEX.APP.BO
 				return false;
 
 			_proxy.BeforeDelete(bor);
-			// "D" travels in the key argument of the post.
-			PostRecord(_proxy.Get(bor), "D", param);
+			// The delete command travels in the key argument of the post.
+			PostRecord(_proxy.Get(bor), ActionCommand.DELETE, param);
 			// The local delete runs only after the post returns, so a throwing post leaves bor
 			// untouched.
 			_proxy.Delete(bor);
@@ -803,7 +803,7 @@ namespace MELDADEX.APP.BO
 		}
 		protected virtual void DeleteRec(TItem bor)
 		{
-			PostRecord(_proxy.Get(bor), "D");
+			PostRecord(_proxy.Get(bor), ActionCommand.DELETE);
 		}
 
 		#endregion

@@ -173,7 +173,7 @@ namespace MELDADEX.APP.BO {
 		/// </summary>
 		/// <param name="bor">業務對象</param>
 		protected virtual void DeleteRec(T0 bor) {
-			this.PostRecord(this._proxy.Get(bor), "D");
+			this.PostRecord(this._proxy.Get(bor), ActionCommand.DELETE);
 		}
 	}
 }

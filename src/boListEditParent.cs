@@ -187,7 +187,7 @@ namespace MELDADEX.APP.BO {
 		/// </summary>
 		/// <param name="bor">業務對象</param>
 		protected virtual void DeleteRec(T0 bor) {
-			this.PostRecord(this._proxy.Get(bor), "D", null);
+			this.PostRecord(this._proxy.Get(bor), ActionCommand.DELETE, null);
 		}
         /// <summary>
         /// 子階行動回應
@@ -240,7 +240,7 @@ namespace MELDADEX.APP.BO {
         /// </summary>
         /// <param name="bor">業務對象</param>
         protected virtual void DeleteChildRec(T2 bor) {
-            this.PostRecord(this._proxy2.Get(bor), "D", "1");
+            this.PostRecord(this._proxy2.Get(bor), ActionCommand.DELETE, "1");
         }
         /// <summary>
         /// 取得紀錄
