@@ -27,33 +27,33 @@ namespace MELDADEX.APP.BO
       /// <summary>
       /// Initiales and (re)loades the items for the current user.
       /// </summary>
-      private void Initialize(string r)
+      private void Initialize(string rules)
       {
         this.mListIntrn = null;
-        this.mFlagsIntrn = false;
+        this.mAllowAll = false;
         this.mCompleted = false;
 
-        this.mRulez = r;
+        this.mRules = rules;
       }
 
       /// <summary>
       /// Privileges arrive as a '-'-separated token list; "00" grants everything, and an empty
       /// string leaves the list incomplete, so every check fails.
       /// </summary>
-      public void Parse(string r, string rulez)
+      public void Parse(string privileges, string rules)
       {
-				string[] temp;
+				string[] tokens;
 				
-				this.Initialize(rulez);
+				this.Initialize(rules);
 
-        if (string.IsNullOrEmpty(r))
+        if (string.IsNullOrEmpty(privileges))
           return;
 
         // Set to give all privileges....
 
-        if (r.Equals("00"))
+        if (privileges.Equals("00"))
         {
-          this.mFlagsIntrn = true;
+          this.mAllowAll = true;
           this.mCompleted = true;
 
           return;
@@ -61,10 +61,10 @@ namespace MELDADEX.APP.BO
 
         this.mListIntrn = new List<string>();
 
-				temp = r.Split('-');
+				tokens = privileges.Split('-');
 
-				if (temp != null)
-					this.mListIntrn.AddRange(temp);
+				if (tokens != null)
+					this.mListIntrn.AddRange(tokens);
 
         // Sorting is required because the checks below use BinarySearch with the same default
         // comparer.
@@ -79,7 +79,7 @@ namespace MELDADEX.APP.BO
         if ((this.mCompleted == false) || (string.IsNullOrEmpty(token)))
           return false;
 
-        if (this.mFlagsIntrn == true)
+        if (this.mAllowAll == true)
           return true;
 
         if (this.mListIntrn == null)
@@ -170,10 +170,10 @@ namespace MELDADEX.APP.BO
       #region Private member variables...
 
       private List<string> mListIntrn;
-      private bool mFlagsIntrn; // True if a user can do everything
+      private bool mAllowAll; // True if a user can do everything
       private Boolean mCompleted;
 
-      private string mRulez;
+      private string mRules;
       #endregion
     }
     #endregion

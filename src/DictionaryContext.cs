@@ -545,7 +545,7 @@ namespace MELDADEX.APP.BO
     /// открыть таблицу
     /// </summary>
     /// <param name="key">имя метаданных</param>
-    public DB.rrTable Get(string key, TableSchemaBuilder buider)
+    public DB.rrTable Get(string key, TableSchemaBuilder builder)
     {
       // The builder runs only on a miss. A null result is not cached, so the builder runs again on
       // the next call. A null builder just reports the miss. The overload below behaves the same.
@@ -554,10 +554,10 @@ namespace MELDADEX.APP.BO
       if (tab != null)
         return tab;
 
-      if (buider == null)
+      if (builder == null)
         return tab;
 
-      tab = buider(key, Context);
+      tab = builder(key, Context);
 
       if (tab != null)
         _buffer.Add(key, tab);
@@ -568,17 +568,17 @@ namespace MELDADEX.APP.BO
     /// открыть таблицу
     /// </summary>
     /// <param name="key">имя метаданных</param>
-    public DB.rrTable Get(string key, DB.rrTableBuilder buider)
+    public DB.rrTable Get(string key, DB.rrTableBuilder builder)
     {
       DB.rrTable tab = _buffer.Get(key) as DB.rrTable;
 
       if (tab != null)
         return tab;
 
-      if (buider == null)
+      if (builder == null)
         return tab;
 
-      tab = buider(key);
+      tab = builder(key);
 
       if (tab != null)
         _buffer.Add(key, tab);

@@ -40,45 +40,45 @@ namespace MELDADEX.APP.BO
 
     public object Post(object rec, String key, string param)
 		{
-			dorSysAppRole bor;
+			dorSysAppRole dor;
 
 			// The record must be a dorSysAppRole; any other type fails at the cast below.
 			if (rec == null)
 				throw new System.ArgumentNullException("record");
 
-			bor = (dorSysAppRole) rec;
+			dor = (dorSysAppRole) rec;
 
       using (SqlDatabaseScope scope = this.BeginTran())
       {
         // A non-empty key deletes the record; either branch runs inside the transaction.
         if (String.IsNullOrEmpty(key))
-          this.Post(scope, bor);
+          this.Post(scope, dor);
         else
-          this.Delete(scope, bor);
+          this.Delete(scope, dor);
 
         scope.Commit();
       }
 
       // Reached only after Commit, so if the write throws the record keeps its pending changes.
-      bor.AcceptChanges();
-      return bor;
+      dor.AcceptChanges();
+      return dor;
 		}
 		#endregion
 
 		#region Private post/delete member functions...
 
-    private void Post(SqlDatabaseScope scope, dorSysAppRole bor)
+    private void Post(SqlDatabaseScope scope, dorSysAppRole dor)
     {
       // A role not stored yet has no ID (or a temporary negative one) and gets a new ID.
-      if (bor.ID <= 0)
-        this.DataAccess<doSysAppRole>().Insert(scope, bor);
+      if (dor.ID <= 0)
+        this.DataAccess<doSysAppRole>().Insert(scope, dor);
       else
-        this.DataAccess<doSysAppRole>().Update(scope, bor);
+        this.DataAccess<doSysAppRole>().Update(scope, dor);
     }
 
-    private void Delete(SqlDatabaseScope scope, dorSysAppRole bor)
+    private void Delete(SqlDatabaseScope scope, dorSysAppRole dor)
     {
-      this.DataAccess<doSysAppRole>().Delete(scope, bor);
+      this.DataAccess<doSysAppRole>().Delete(scope, dor);
     }
     #endregion
   }

@@ -405,7 +405,7 @@ namespace MELDADEX.APP.BO
         private rrTableView m_view;
         private ListLoadState m_state;
         private int m_pages;
-        private int m_this;
+        private int m_currentPage;
         #region Abstracts
         protected abstract rrTable GetTable();
 		#endregion
@@ -419,7 +419,7 @@ namespace MELDADEX.APP.BO
             m_view = new rrTableView(GetTable());
             m_state = ListLoadState.Complete;
             m_pages = 0;
-            m_this = 0;
+            m_currentPage = 0;
         }
         #endregion
 
@@ -441,7 +441,7 @@ namespace MELDADEX.APP.BO
         }
         public int CurrentPage
         {
-            get { return m_this; }
+            get { return m_currentPage; }
         }
 
         #endregion
@@ -487,7 +487,7 @@ namespace MELDADEX.APP.BO
 
                 // store the named page if possible
 
-                m_this = current;
+                m_currentPage = current;
             }
             else
             {
@@ -499,7 +499,7 @@ namespace MELDADEX.APP.BO
 
                     m_state = ListLoadState.Complete;
                     m_pages = 0;
-                    m_this = 0;
+                    m_currentPage = 0;
                 }
                 else
                 {
@@ -507,7 +507,7 @@ namespace MELDADEX.APP.BO
 
                     m_state = ListLoadState.Partial;
                     m_pages = 0;
-                    m_this = 0;
+                    m_currentPage = 0;
                 }
             }
         }

@@ -16,8 +16,8 @@ namespace MELDADEX.APP.BO
 	public class boCustomField : boBaseContainer
 	{
 		private readonly BindingList<horCustomField> _list;
-		private readonly BindingList<horCustomField> _list2;
-		private readonly BindingList<horCustomField> _list3;
+		private readonly BindingList<horCustomField> _listSupplier;
+		private readonly BindingList<horCustomField> _listItem;
 		private rrMultiLanguge _lang;
 		private rrCustomField _text;
 
@@ -27,8 +27,8 @@ namespace MELDADEX.APP.BO
 		public boCustomField(IBusinessContext ctx) : base(ctx)
 		{
 			_list = new BindingList<horCustomField>();
-			_list2 = new BindingList<horCustomField>();
-			_list3 = new BindingList<horCustomField>();
+			_listSupplier = new BindingList<horCustomField>();
+			_listItem = new BindingList<horCustomField>();
 			
 			_lang = new rrMultiLanguge();
 			_text = new rrCustomField();
@@ -48,12 +48,12 @@ namespace MELDADEX.APP.BO
 
 		public IBindingList ListSupplier
 		{
-			get { return _list2; }
+			get { return _listSupplier; }
 		}
 
 		public IBindingList ListItem
 		{
-			get { return _list3; }
+			get { return _listItem; }
 		}
 
 		internal rrMultiLanguge Language
@@ -126,8 +126,8 @@ namespace MELDADEX.APP.BO
 			int i;
 
 			BindingList<horCustomField> list = new BindingList<horCustomField>();
-			if (ID == 101100004) list = _list2;
-			if (ID == 101100005) list = _list3;
+			if (ID == 101100004) list = _listSupplier;
+			if (ID == 101100005) list = _listItem;
 			list.Clear();
 			if (fields != null)
 			{
@@ -153,8 +153,8 @@ namespace MELDADEX.APP.BO
 		{
 			// List posts under m_dataID, so Load(int) must have set it beforehand.
 			Save(this._list, this.m_dataID);
-			Save(this._list2, 101100004);
-			Save(this._list3, 101100005);
+			Save(this._listSupplier, 101100004);
+			Save(this._listItem, 101100005);
 
 			// The resets run only after all three posts have been made.
 			Context.Storage.Reset(m_dataID);

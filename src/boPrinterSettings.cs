@@ -133,12 +133,12 @@ namespace MELDADEX.APP.BO
         /// </summary>
         public string Encode()
         {
-            rrPrinterXml S = new rrPrinterXml();
-            S.PrinterName = PrinterName;
-            S.Height = Height;
-            S.Width = Width;
+            rrPrinterXml xml = new rrPrinterXml();
+            xml.PrinterName = PrinterName;
+            xml.Height = Height;
+            xml.Width = Width;
 
-            return ObjectEncoder.ToString(S);
+            return ObjectEncoder.ToString(xml);
         }
 
         /// <summary>
@@ -213,11 +213,11 @@ namespace MELDADEX.APP.BO
         public string ReadXMLValue(XmlDocument doc,string elementName)
         {
             doc.LoadXml(doc.InnerXml);
-            XmlNodeList ntmain = doc.GetElementsByTagName(elementName);
+            XmlNodeList nodes = doc.GetElementsByTagName(elementName);
             string result = string.Empty;
-            if (ntmain.Count > 0)
+            if (nodes.Count > 0)
             {
-                result = ntmain[0].InnerText;
+                result = nodes[0].InnerText;
             }
             else
             {

@@ -78,7 +78,7 @@ namespace MELDADEX.APP.BO
             {
                 foreach (recSysAppModule module in apps)
                 {
-                    borSysAppModule S = new borSysAppModule(this, module);
+                    borSysAppModule row = new borSysAppModule(this, module);
                     bool enabled = false;
                     
                     if (modules != null)
@@ -86,7 +86,7 @@ namespace MELDADEX.APP.BO
                         // Stored numbers are matched against the row ID, not against Module.
                         for (int i = 0; i < modules.Length ; i++)
                         {
-                            if (S.ID == modules[i])
+                            if (row.ID == modules[i])
                             {
                                 enabled = true;
                                 break;
@@ -97,10 +97,10 @@ namespace MELDADEX.APP.BO
                     {
                         enabled = module.Enabled;
                     }
-                    _rows.Add(S);
+                    _rows.Add(row);
 
                     // 가용한 프로그램 리스트에 등록 
-                    if (enabled && !_enabled.ContainsKey(S.Module)) _enabled[S.Module] = S;
+                    if (enabled && !_enabled.ContainsKey(row.Module)) _enabled[row.Module] = row;
                 }
             }
         }
